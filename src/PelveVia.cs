@@ -200,10 +200,9 @@ namespace LanroDex
 
         public int SetPowerOffRelayMode(int powerOffRelayMode)
         {
-            // The accepted range is 1..2, whatever the message below prints.
             if (powerOffRelayMode > 2 || powerOffRelayMode < 1)
             {
-                Console.WriteLine($"[ERROR] Status must be 0:Disconnect/ 1:ByPass\n");
+                Console.WriteLine($"[ERROR] Status must be 1:Disconnect/ 2:ByPass\n");
                 return 1;
             }
 
