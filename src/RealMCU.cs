@@ -22,12 +22,12 @@ namespace LanroDex
         /// </summary>
         public RealMCU()
         {
-            _SerialPort.Open();
             // Creating an event source needs administrative rights; after that only Source and Log
             // are set.
             if (!EventLog.SourceExists("SelmeriaLanByPass")) { EventLog.CreateEventSource("SelmeriaLanByPass", "Selmeria Lan By Pass"); }
             _EventLog.Source = "SelmeriaLanByPass";
             _EventLog.Log = "Selmeria Lan By Pass";
+            _SerialPort.Open();
         }
 
         /// <summary>
