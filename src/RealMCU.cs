@@ -120,14 +120,14 @@ namespace LanroDex
 
         public byte[] GetAppWDTMode()
         {
-            AppWDTModePkt App_WDTModePkt = new AppWDTModePkt(_SerialPort, _EventLog);
+            AppWDTModePkt appWDTModePkt = new AppWDTModePkt(_SerialPort, _EventLog);
             byte[] data = { 0x3F };
 
-            byte[] sendPacket = App_WDTModePkt.CreatePacket(1, data);
-            if (!App_WDTModePkt.SendPacket(sendPacket)) { return null; }
+            byte[] sendPacket = appWDTModePkt.CreatePacket(1, data);
+            if (!appWDTModePkt.SendPacket(sendPacket)) { return null; }
             // This reply carries two bytes, mode and timeout, which PelveVia.GetAppWDTMode depends
             // on.
-            if (!App_WDTModePkt.ReadPacket(2, out byte[] receivedData)) { return null; }
+            if (!appWDTModePkt.ReadPacket(2, out byte[] receivedData)) { return null; }
 
             return receivedData;
         }
@@ -138,7 +138,7 @@ namespace LanroDex
         /// </summary>
         public int SetAppWDTMode(int appWDTMode, int timeout)
         {
-            AppWDTModePkt App_WDTModePkt = new AppWDTModePkt(_SerialPort, _EventLog);
+            AppWDTModePkt appWDTModePkt = new AppWDTModePkt(_SerialPort, _EventLog);
             byte[] data;
             byte[] sendPacket;
             byte len;
@@ -147,14 +147,14 @@ namespace LanroDex
             {
                 case 0: // Disable
                     data = new byte[] { (byte)appWDTMode };
-                    sendPacket = App_WDTModePkt.CreatePacket(1, data);
+                    sendPacket = appWDTModePkt.CreatePacket(1, data);
                     len = 1;
                     break;
                 case 1: // Enable
                     // The timeout goes out as one byte; PelveVia limits it to 5..15 only for
                     // Enable.
                     data = new byte[] { (byte)appWDTMode, (byte)timeout };
-                    sendPacket = App_WDTModePkt.CreatePacket(2, data);
+                    sendPacket = appWDTModePkt.CreatePacket(2, data);
                     len = 2;
                     break;
                 default:
@@ -162,35 +162,35 @@ namespace LanroDex
                     return 1;
             }
 
-            if (!App_WDTModePkt.SendPacket(sendPacket)) { return 1; }
-            if (!App_WDTModePkt.ReadPacket(len, out byte[] receivedData)) { return 1; }
+            if (!appWDTModePkt.SendPacket(sendPacket)) { return 1; }
+            if (!appWDTModePkt.ReadPacket(len, out byte[] receivedData)) { return 1; }
 
-            App_WDTModePkt.RunCommand(receivedData);
+            appWDTModePkt.RunCommand(receivedData);
             return 0;
         }
 
         public byte[] GetAppWDTResetMode()
         {
-            AppWDTResetModePkt WDTResetModePkt = new AppWDTResetModePkt(_SerialPort, _EventLog);
+            AppWDTResetModePkt appWDTResetModePkt = new AppWDTResetModePkt(_SerialPort, _EventLog);
             byte[] data = { 0x3F };
 
-            byte[] sendPacket = WDTResetModePkt.CreatePacket(1, data);
-            if (!WDTResetModePkt.SendPacket(sendPacket)) { return null; }
-            if (!WDTResetModePkt.ReadPacket(1, out byte[] receivedData)) { return null; }
+            byte[] sendPacket = appWDTResetModePkt.CreatePacket(1, data);
+            if (!appWDTResetModePkt.SendPacket(sendPacket)) { return null; }
+            if (!appWDTResetModePkt.ReadPacket(1, out byte[] receivedData)) { return null; }
 
             return receivedData;
         }
 
         public int SetAppWDTResetMode(int appWDTResetMode)
         {
-            AppWDTResetModePkt WDTResetModePkt = new AppWDTResetModePkt(_SerialPort, _EventLog);
+            AppWDTResetModePkt appWDTResetModePkt = new AppWDTResetModePkt(_SerialPort, _EventLog);
             byte[] data = { (byte)appWDTResetMode };
 
-            byte[] sendPacket = WDTResetModePkt.CreatePacket(1, data);
-            if (!WDTResetModePkt.SendPacket(sendPacket)) { return 1; }
-            if (!WDTResetModePkt.ReadPacket(1, out byte[] receivedData)) { return 1; }
+            byte[] sendPacket = appWDTResetModePkt.CreatePacket(1, data);
+            if (!appWDTResetModePkt.SendPacket(sendPacket)) { return 1; }
+            if (!appWDTResetModePkt.ReadPacket(1, out byte[] receivedData)) { return 1; }
 
-            WDTResetModePkt.RunCommand(receivedData);
+            appWDTResetModePkt.RunCommand(receivedData);
             return 0;
         }
 
@@ -252,26 +252,26 @@ namespace LanroDex
 
         public byte[] GetPowerOffRelayMode()
         {
-            PowerOffRelayModePkt POweRelayModePkt = new PowerOffRelayModePkt(_SerialPort, _EventLog);
+            PowerOffRelayModePkt powerOffRelayModePkt = new PowerOffRelayModePkt(_SerialPort, _EventLog);
             byte[] data = { 0x3F };
 
-            byte[] sendPacket = POweRelayModePkt.CreatePacket(1, data);
-            if (!POweRelayModePkt.SendPacket(sendPacket)) { return null; }
-            if (!POweRelayModePkt.ReadPacket(1, out byte[] receivedData)) { return null; }
+            byte[] sendPacket = powerOffRelayModePkt.CreatePacket(1, data);
+            if (!powerOffRelayModePkt.SendPacket(sendPacket)) { return null; }
+            if (!powerOffRelayModePkt.ReadPacket(1, out byte[] receivedData)) { return null; }
 
             return receivedData;
         }
 
         public int SetPowerOffRelayMode(int powerOffRelayMode)
         {
-            PowerOffRelayModePkt POweRelayModePkt = new PowerOffRelayModePkt(_SerialPort, _EventLog);
+            PowerOffRelayModePkt powerOffRelayModePkt = new PowerOffRelayModePkt(_SerialPort, _EventLog);
             byte[] data = { (byte)powerOffRelayMode };
 
-            byte[] sendPacket = POweRelayModePkt.CreatePacket(1, data);
-            if (!POweRelayModePkt.SendPacket(sendPacket)) { return 1; }
-            if (!POweRelayModePkt.ReadPacket(1, out byte[] receivedData)) { return 1; }
+            byte[] sendPacket = powerOffRelayModePkt.CreatePacket(1, data);
+            if (!powerOffRelayModePkt.SendPacket(sendPacket)) { return 1; }
+            if (!powerOffRelayModePkt.ReadPacket(1, out byte[] receivedData)) { return 1; }
 
-            POweRelayModePkt.RunCommand(receivedData);
+            powerOffRelayModePkt.RunCommand(receivedData);
             return 0;
         }
 
