@@ -145,12 +145,12 @@ namespace LanroDex
 
             switch (appWDTMode)
             {
-                case 0: // Disable
+                case (int)AppWDTMode.Disable:
                     data = new byte[] { (byte)appWDTMode };
                     sendPacket = appWDTModePkt.CreatePacket(1, data);
                     len = 1;
                     break;
-                case 1: // Enable
+                case (int)AppWDTMode.Enable:
                     // The timeout goes out as one byte; PelveVia limits it to 5..15 only for
                     // Enable.
                     data = new byte[] { (byte)appWDTMode, (byte)timeout };
