@@ -47,9 +47,7 @@ namespace LanroDex.Packet
         /// </summary>
         public override void RunCommand(byte[] data)
         {
-            DateTime localDate = DateTime.Now;
-
-            WriteLog(localDate.ToString(), data);
+            WriteLog(DateTime.Now.ToString(), data);
         }
 
         private void WriteLog(string time, byte[] data)

@@ -49,10 +49,7 @@ namespace LanroDex.Packet
         /// </summary>
         public override void RunCommand(byte[] data)
         {
-            byte mode = data[0];
-            DateTime localDate = DateTime.Now;
-
-            WriteLog(mode, localDate.ToString());
+            WriteLog(data[0], DateTime.Now.ToString());
         }
 
         private void WriteLog(byte mode, string time)
