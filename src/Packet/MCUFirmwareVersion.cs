@@ -53,7 +53,7 @@ namespace LanroDex.Packet
         private void WriteLog(string time, byte[] data)
         {
             // One ASCII character per byte, the same decoding PelveVia uses.
-            string version = System.Text.ASCIIEncoding.ASCII.GetString(data);
+            string version = Encoding.ASCII.GetString(data);
             string info = string.Format("Event : MCU Firmware Version : {0}. Time : {1}", version, time);
             int eventID = (int)MCUFirmwareVersionID.fwVer;
 
