@@ -143,7 +143,7 @@ namespace LanroDex.Packet
                 calculateIHCHK[i] = received[i];
             }
 
-            if (received[start++] != CalculateIHCHK(calculateIHCHK)) { return false; };
+            if (received[start++] != CalculateIHCHK(calculateIHCHK)) { return false; }
 
             data = new byte[Len];
             for (int i = 0; i < Len; i++)
